@@ -267,7 +267,7 @@ public static class Engine
 public class Object
 {
     internal bool destroyed;
-    public string name { get; set; }
+    public virtual string name { get; set; }
     public override string ToString() => name;
     public override bool Equals(object other) => ReferenceEquals(this, other);
     public override int GetHashCode() => base.GetHashCode();
@@ -346,6 +346,7 @@ public sealed class GameObject : Object
 public class Component : Object
 {
     public GameObject gameObject { get; internal set; }
+    public override string name { get => gameObject.name; set => gameObject.name = value; }
     public Transform transform => gameObject.transform;
     public string tag => gameObject.tag;
     public T GetComponent<T>() => gameObject.GetComponent<T>();
