@@ -79,8 +79,9 @@ public struct Quaternion
     {
         get
         {
-            float ex = MathF.Asin(Math.Clamp(2f * (w * x - y * z), -1f, 1f));
-            float ey = MathF.Atan2(2f * (x * z + w * y), 1f - 2f * (x * x + y * y));
+            float m02 = 2f * (x * z + w * y), m22 = 1f - 2f * (x * x + y * y);
+            float ex = MathF.Atan2(2f * (w * x - y * z), MathF.Sqrt(m02 * m02 + m22 * m22));
+            float ey = MathF.Atan2(m02, m22);
             float ez = MathF.Atan2(2f * (x * y + w * z), 1f - 2f * (x * x + z * z));
             static float Deg(float r) => (r * Mathf.Rad2Deg + 360f) % 360f;
             return new Vector3(Deg(ex), Deg(ey), Deg(ez));
