@@ -239,7 +239,7 @@ public static class Program
     static void Set(string target, string member, string value)
     {
         var go = Find(target);
-        var flags = BindingFlags.Public | (go == null ? BindingFlags.Static : BindingFlags.Instance);
+        var flags = BindingFlags.Public | BindingFlags.Static | (go == null ? 0 : BindingFlags.Instance);
         foreach (var owner in go != null ? go.GetComponents<Component>() : new Component[] { null })
         {
             var type = owner?.GetType() ?? TypeNamed(target);

@@ -413,7 +413,7 @@ public static class Time
     public static float time { get; internal set; }
 }
 
-public enum KeyCode { None, Return, Escape, Space }
+public enum KeyCode { None, Escape }
 
 public static class Input
 {
