@@ -58,7 +58,7 @@ namespace GoogleMobileAds.Api
         public Texture2D GetAdChoicesLogoTexture() => adChoices;
         public string GetHeadlineText() => "Test ad for " + adUnitId;
         public string GetBodyText() => "Placeholder ad served for ad unit " + adUnitId;
-        public string GetCallToActionText() => "Open";
+        public string GetCallToActionText() => "Open " + adUnitId;
         public bool RegisterIconImageGameObject(GameObject view) { iconView = view; return true; }
         public bool RegisterAdChoicesLogoGameObject(GameObject view) { adChoicesView = view; return true; }
         public bool RegisterCallToActionGameObject(GameObject view) { callToActionView = view; return true; }

@@ -247,9 +247,7 @@ public class GameplayTests : Play
         Engine.Frame();
         Assert.True(Find("AdPanel").activeSelf && Find("NativePanel").activeSelf);
         Assert.All(new[] { "AdImage", "AdIcon", "AdChoices" }, v => Assert.NotNull(Get<RawImage>(v).texture));
-        Assert.Contains("ca-app-pub-3940256099942544/2247696110", Get<Text>("AdHeadline").text);
-        Assert.Contains("ca-app-pub-3940256099942544/2247696110", Get<Text>("AdBody").text);
-        Assert.NotEmpty(Get<Text>("AdCallToAction").text);
+        Assert.All(new[] { "AdHeadline", "AdBody", "AdCallToAction" }, v => Assert.Contains("ca-app-pub-3940256099942544/2247696110", Get<Text>(v).text));
         Send("NativeAds", "Onnativehide");
         Assert.False(Find("NativePanel").activeSelf);
     }
