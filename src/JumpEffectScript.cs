@@ -57,8 +57,7 @@ public class JumpEffectScript : MonoBehaviour
             {
 
                 // Measured from the peak: a peak of 10 and a landing at 6.5 gives 3.5 > 3, so the
-                // effect plays. A smaller drop keeps the old peak, so a later landing is still
-                // measured from it.
+                // effect plays. Every landing ends the measurement, so the next jump has its own peak.
                 if (startYPos - endYPos > damageThreshold)
                 {
                     GetComponent<AudioSource>().Play();
@@ -66,9 +65,9 @@ public class JumpEffectScript : MonoBehaviour
                     // The smoke instance is removed after 3.5 s.
                     Destroy(smoke, 3.5f);
                     Debug.Log("foot effect on");
-                    damaged = false;
-                    firstCall = true;
                 }
+                damaged = false;
+                firstCall = true;
             }
         }
     }

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using GoogleMobileAds;
@@ -44,12 +45,12 @@ public class NativeAds : MonoBehaviour
    public static bool isnativeshow;
    private float deltaTime = 0.0f;
    public bool istest;
-   private string id;
+   [SerializeField] private string id;
 
    public GameObject nativepanel;
 		/// <summary>
-		/// The panel starts hidden and a load is requested at once; id is only set in test mode,
-		/// otherwise it stays at its default.
+		/// The panel starts hidden and a load is requested at once; in test mode id is the test unit,
+		/// otherwise the one set in the inspector.
 		/// </summary>
 		void Start () 
 		{
@@ -108,6 +109,7 @@ public class NativeAds : MonoBehaviour
         NativePanelgo.SetActive(false);
         if (this.nativeAd != null)
             this.nativeAd.Destroy();
+        this.nativeAd = null;
    }
 
     public void Update()
@@ -121,8 +123,8 @@ public class NativeAds : MonoBehaviour
 		   if (unifiedNativeAdLoaded)
         {
         NativePanelgo.SetActive(true);
-        // Takes the first main image; an ad with no images would throw here.
-        this.imagemainbody.texture = this.nativeAd.GetImageTextures().ToArray()[0];
+        // Takes the first main image; an ad with no images leaves it empty.
+        this.imagemainbody.texture = this.nativeAd.GetImageTextures().FirstOrDefault();
          this.imageicon.texture = this.nativeAd.GetIconTexture();
        this.imageadchoice.texture = this.nativeAd.GetAdChoicesLogoTexture();
        CallToActionText.GetComponent<Text>().text = this.nativeAd.GetCallToActionText();
@@ -142,9 +144,8 @@ public class NativeAds : MonoBehaviour
          {
            nativepanel.SetActive(false);
            NativePanelgo.SetActive(false);
-           // While hidden this is forced to true, so the next show repopulates from whatever
-           // nativeAd holds, even if no fresh ad has arrived.
-           unifiedNativeAdLoaded=true;
+           // While hidden this is set again when an ad is held, so the next show repopulates from it.
+           unifiedNativeAdLoaded=this.nativeAd != null;
          }
 
     }

@@ -19,7 +19,7 @@ public class ShowingTime : MonoBehaviour
         // "2m:5s".
         startTime -= Time.deltaTime;
         string minutes = ((int)startTime / 60).ToString();
-        string seconds = (startTime % 60).ToString("f0");
+        string seconds = ((int)startTime % 60).ToString();
 
         timerText.text = minutes + "m:" + seconds + "s";
     }

@@ -46,14 +46,16 @@ namespace GoogleMobileAds.Api
     public class UnifiedNativeAd
     {
         readonly string adUnitId;
-        readonly Texture2D image = new Texture2D(1, 1) { name = "ad image" }, icon = new Texture2D(1, 1) { name = "ad icon" }, adChoices = new Texture2D(1, 1) { name = "AdChoices" };
+        readonly Texture2D icon = new Texture2D(1, 1) { name = "ad icon" }, adChoices = new Texture2D(1, 1) { name = "AdChoices" };
+        /// <summary>The ad's main images; an ad may come with none.</summary>
+        public readonly List<Texture2D> images = new List<Texture2D> { new Texture2D(1, 1) { name = "ad image" } };
         /// <summary>The views registered for the network to track impressions and clicks on.</summary>
         public GameObject iconView, adChoicesView, callToActionView;
         public bool destroyed;
 
         internal UnifiedNativeAd(string adUnitId) { this.adUnitId = adUnitId; }
 
-        public List<Texture2D> GetImageTextures() => new List<Texture2D> { image };
+        public List<Texture2D> GetImageTextures() => new List<Texture2D>(images);
         public Texture2D GetIconTexture() => icon;
         public Texture2D GetAdChoicesLogoTexture() => adChoices;
         public string GetHeadlineText() => "Test ad for " + adUnitId;

@@ -1,4 +1,6 @@
 using System.Linq;
+using System.Reflection;
+using GoogleMobileAds.Api;
 using Invector.vCharacterController;
 using Invector.vCharacterController.AI;
 using UnityEngine;
@@ -250,6 +252,34 @@ public class GameplayTests : Play
         Assert.All(new[] { "AdHeadline", "AdBody", "AdCallToAction" }, v => Assert.Contains("ca-app-pub-3940256099942544/2247696110", Get<Text>(v).text));
         Send("NativeAds", "Onnativehide");
         Assert.False(Find("NativePanel").activeSelf);
+    }
+
+    [Fact]
+    public void AHiddenAdIsNotShownAgainWhenTheNextMenuOpens()
+    {
+        Load(1);
+        Input.keyDown = KeyCode.Escape;
+        Engine.Frame();
+        Send("NativeAds", "Onnativehide");
+        GameManager.GamePaused = false;
+        Engine.Frame();
+        Input.keyDown = KeyCode.Escape;
+        Engine.Frame();
+        Assert.True(Find("AdPanel").activeSelf);
+        Assert.False(Find("NativePanel").activeSelf);
+    }
+
+    [Fact]
+    public void AnAdWithNoMainImageShowsTheRest()
+    {
+        Load(1);
+        var ads = Get<NativeAds>("NativeAds");
+        ((UnifiedNativeAd)typeof(NativeAds).GetField("nativeAd", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ads)).images.Clear();
+        Input.keyDown = KeyCode.Escape;
+        Engine.Frame();
+        Assert.Null(Get<RawImage>("AdImage").texture);
+        Assert.NotNull(Get<RawImage>("AdIcon").texture);
+        Assert.Contains("ca-app-pub-3940256099942544/2247696110", Get<Text>("AdHeadline").text);
     }
 
     [Fact]
