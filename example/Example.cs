@@ -79,7 +79,7 @@ public static class Scenes
         timer.startTime = 120;
         timer.timerText = Label("TimerText");
 
-        var level = Make("Level").AddComponent<DorteNex>();
+        var level = Make("Level").AddComponent<GameStateChecker>();
         var smoke = Engine.Prefab(Make("Smoke"));
         smoke.AddComponent<ParticleSystem>();
         var landing = new AudioClip { name = "Landing" };

@@ -15,7 +15,7 @@ public class ShowingTime : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // This keeps counting below zero, and DorteNex reads it for timeout. Example: 125.4 shows
+        // This keeps counting below zero, and GameStateChecker reads it for timeout. Example: 125.4 shows
         // "2m:5s".
         startTime -= Time.deltaTime;
         string minutes = ((int)startTime / 60).ToString();

@@ -145,7 +145,7 @@ public class GameplayTests : Play
     public void ThreeEnemiesMustAllDie()
     {
         Load(1);
-        var level = Get<DorteNex>("Level");
+        var level = Get<GameStateChecker>("Level");
         level.EnemyCounter = 3;
         level.EnemyHealth = level.EnemyHealth.Append(new GameObject("Enemy3").AddComponent<v_AIController>()).ToArray();
         level.EnemyHealth[2].currentHealth = 10;

@@ -7,7 +7,7 @@ using UnityEngine.Advertisements;
 /// Activates the model for the saved gun and sets GameManager flags: game over on death or timeout,
 /// level cleared when all enemies die.
 /// </summary>
-public class DorteNex : MonoBehaviour
+public class GameStateChecker : MonoBehaviour
 {
     private GameObject Player;
     private GameObject[] EnemyCharacter;
@@ -43,10 +43,10 @@ public class DorteNex : MonoBehaviour
             PlayerCharacter[2].SetActive(true);
         }
         // Game over cannot be scheduled during the first 1.5 s after Start.
-        Invoke("TCheck" , 1.5f);
+        Invoke("EnableGameOverCheck" , 1.5f);
     }
 
-    void TCheck()
+    void EnableGameOverCheck()
     {
         checkupdate = true;
     }
