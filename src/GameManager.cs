@@ -101,7 +101,7 @@ public class GameManager : MonoBehaviour
 				ReviveTimeOver = true;
 				// Close appears after 2 seconds and game over follows at 5 unless ReviveAdButton
 				// sets stopFailing first.
-				Invoke("CLoseTimeOver", 2f);
+				Invoke("CloseTimeOver", 2f);
 				Invoke("TimeOver", 5f);
 			}
             ViewAd = false;
@@ -202,7 +202,7 @@ public class GameManager : MonoBehaviour
         }
     }
 
-    private void CLoseTimeOver()
+    private void CloseTimeOver()
     {
         if (!stopFailing)
         {

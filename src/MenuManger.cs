@@ -229,10 +229,10 @@ public class MenuManger : MonoBehaviour
         levels.SetActive(false);
         loading.SetActive(true);
         // The one-second delay lets the loading panel draw before the synchronous load blocks.
-        Invoke("call", 1f);
+        Invoke("LoadGameplayScene", 1f);
         CallAndroidUtil.GetInstance.CallAndroid("chaping");
     }
-    void call()
+    void LoadGameplayScene()
     {
             // Loads scene index 1 by build order, so the gameplay scene must stay at that index.
             Application.LoadLevel(1);

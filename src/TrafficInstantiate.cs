@@ -9,7 +9,7 @@ public class TrafficInstantiate : MonoBehaviour
     {
         // Spawns one Prefab at ttransform right away and then every 8 s. Nothing here removes
         // them.
-        InvokeRepeating("trafficobserved", 0, 8);
+        InvokeRepeating("SpawnTraffic", 0, 8);
     }
 
     // Update is called once per frame
@@ -17,7 +17,7 @@ public class TrafficInstantiate : MonoBehaviour
     {
 
     }
-    void trafficobserved()
+    void SpawnTraffic()
     {
         Instantiate(Prefab, ttransform.position, ttransform.rotation);
     }
