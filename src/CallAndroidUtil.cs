@@ -5,18 +5,18 @@ using UnityEngine;
 /// </summary>
 public  class CallAndroidUtil
 {
-    private static CallAndroidUtil getInstance;
+    private static CallAndroidUtil instance;
     public static CallAndroidUtil GetInstance
     {
         get
         {
-            if (getInstance == null)
+            if (instance == null)
             {
-                getInstance = new CallAndroidUtil();
+                instance = new CallAndroidUtil();
             }
-            return getInstance;
+            return instance;
         }
-        set => getInstance = value;
+        set => instance = value;
     }
 
     /// <summary>
