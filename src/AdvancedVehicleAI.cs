@@ -92,19 +92,19 @@ public class AdvancedVehicleAI : MonoBehaviour {
 		// Lookahead waypoint; with a single waypoint this equals the current one and the turn
 		// angle comes out zero.
 		int nextnextWayPoint = (wayPointNumber + 1) % wayPoints.Length;
-		Quaternion Angle = Quaternion.LookRotation ((wayPoints [nextWayPoint].position) - transform.position, Vector3.up);
-		Quaternion Angle2 = Quaternion.LookRotation ((wayPoints [nextnextWayPoint].position) - wayPoints [nextWayPoint].position, Vector3.up);
-		float vectorAngle = Quaternion.Angle (Angle, transform.rotation);
-		float vectorAngle2 = Quaternion.Angle (Angle2, Angle);
+		Quaternion targetRotation = Quaternion.LookRotation ((wayPoints [nextWayPoint].position) - transform.position, Vector3.up);
+		Quaternion nextLegRotation = Quaternion.LookRotation ((wayPoints [nextnextWayPoint].position) - wayPoints [nextWayPoint].position, Vector3.up);
+		float vectorAngle = Quaternion.Angle (targetRotation, transform.rotation);
+		float turnAngle = Quaternion.Angle (nextLegRotation, targetRotation);
 		float nextLocalAngle = transform.InverseTransformPoint (wayPoints [nextWayPoint].position).x;
 		// Clamped to -1..1 so it acts as a left/right sign and scale for the steer angle rather
 		// than a distance.
 		nextLocalAngle = Mathf.Clamp (nextLocalAngle, -1f, 1f);
-		Transform z = wayPoints [nextWayPoint];
+		Transform targetPoint = wayPoints [nextWayPoint];
 		// This rotates the shared waypoint Transform itself, so every vehicle using the same route
 		// overwrites its facing.
-		z.forward = transform.forward;
-		float nextNextLocalAngle = z.InverseTransformPoint (wayPoints [nextnextWayPoint].position).x;
+		targetPoint.forward = transform.forward;
+		float nextNextLocalAngle = targetPoint.InverseTransformPoint (wayPoints [nextnextWayPoint].position).x;
 		nextNextLocalAngle = Mathf.Clamp (nextNextLocalAngle, -1f, 1f);
 		// Steer eases toward the target at 10 per second; e.g. a target of 30 with steerValue 20
 		// is capped to 20, then scaled by the side factor.
@@ -115,13 +115,13 @@ public class AdvancedVehicleAI : MonoBehaviour {
 			if (CurrentState == VehicleStates.Braking) {
 				CurrentState = VehicleStates.SpeedClamper;
 			} else {
-				if (vectorAngle2 > 60f) {
+				if (turnAngle > 60f) {
 					CurrentState = VehicleStates.Speeding;
 				} else {
 					CurrentState = VehicleStates.Speeding;
 				}
 			}
-		} else if (currentSpeed > 5f && (vectorAngle2 > 60f && remainingDistance < 20 && remainingDistance > (PointRemainingDistance + 5f) && !trafficStop && !stop || vectorAngle > 60f)) {
+		} else if (currentSpeed > 5f && (turnAngle > 60f && remainingDistance < 20 && remainingDistance > (PointRemainingDistance + 5f) && !trafficStop && !stop || vectorAngle > 60f)) {
 			// Brakes ahead of a sharp turn (over 60 degrees between legs) only inside a window
 			// from PointRemainingDistance+5 to 20 units out, or whenever the car faces more than
 			// 60 degrees off its target.
@@ -145,9 +145,9 @@ public class AdvancedVehicleAI : MonoBehaviour {
 		} 
 		// Side comes from where the waypoint after next lies relative to the target waypoint;
 		// signals only start within 40 units of a sharp turn.
-		if (nextNextLocalAngle < 0f && remainingDistance < 40f && vectorAngle2 > 60f) {
+		if (nextNextLocalAngle < 0f && remainingDistance < 40f && turnAngle > 60f) {
 			RightBlinker ();
-		} else if (nextNextLocalAngle > 0f && remainingDistance < 40f && vectorAngle2 > 60f) {
+		} else if (nextNextLocalAngle > 0f && remainingDistance < 40f && turnAngle > 60f) {
 			LeftBlinker ();
 		}
 	}
