@@ -12,7 +12,7 @@ public class AndroidTool : MonoBehaviour
 
     private static string objName = "AndroidObj";
     private static string gameVideo1 = "GameVideo1";
-    private static string gameVideo2 = "ChaPing";
+    private static string interstitial = "ChaPing";
 
     private static AndroidTool _single;
     //开启广告
@@ -63,12 +63,12 @@ public class AndroidTool : MonoBehaviour
         // This replaces any earlier callback for the type. The enum's int value is then passed to
         // Java as a string.
         actions[(int)type] = callBack;
-        Ad1Func(type);
+        PlayVideoAd(type);
     }
     /// <summary>
     /// 播放一个广告
     /// </summary>
-    private void Ad1Func(AndroidToolEnum i = AndroidToolEnum.None)
+    private void PlayVideoAd(AndroidToolEnum i = AndroidToolEnum.None)
     {
         int type = (int)i;
         Debug.Log(string.Format("视频广告{0}", i));
@@ -76,8 +76,8 @@ public class AndroidTool : MonoBehaviour
     }
     public void Ad2Func()
     {
-        Debug.Log(string.Format("插屏广告"));
-        jo.Call(gameVideo2);
+        Debug.Log("插屏广告");
+        jo.Call(interstitial);
     }
 
     public void KeFu()
