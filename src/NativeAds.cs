@@ -11,7 +11,7 @@ public class NativeAds : MonoBehaviour
   /// <summary>
   /// Unified UIAd
   /// </summary>
-  private GoogleMobileAds.Api.UnifiedNativeAd nativeAd;
+  private UnifiedNativeAd nativeAd;
   /// <summary>
   /// Bool
   /// </summary>
@@ -82,7 +82,7 @@ public class NativeAds : MonoBehaviour
     private void HandleUnifiedNativeAdLoaded(object sender, UnifiedNativeAdEventArgs args)
     {
 
-        MonoBehaviour.print("Unified Native ad loaded.");
+        print("Unified Native ad loaded.");
         this.nativeAd = args.nativeAd;
 
         this.unifiedNativeAdLoaded = true;
@@ -94,7 +94,7 @@ public class NativeAds : MonoBehaviour
   /// <param name="args"></param>
     private void HandleNativeAdFailedToLoad(object sender, AdFailedToLoadEventArgs args)
     {
-        MonoBehaviour.print("Native ad failed to load: " + args.Message);
+        print("Native ad failed to load: " + args.Message);
     }
 
 
@@ -127,7 +127,7 @@ public class NativeAds : MonoBehaviour
         this.imagemainbody.texture = this.nativeAd.GetImageTextures().FirstOrDefault();
          this.imageicon.texture = this.nativeAd.GetIconTexture();
        this.imageadchoice.texture = this.nativeAd.GetAdChoicesLogoTexture();
-       CallToActionText.GetComponent<Text>().text = this.nativeAd.GetCallToActionText();
+       CallToActionText.text = this.nativeAd.GetCallToActionText();
         bodytxt.text = this.nativeAd.GetBodyText() ?? "";
          headlinetxt.text = this.nativeAd.GetHeadlineText() ?? "";
         // Registering the views lets the SDK track impressions and clicks on them.
