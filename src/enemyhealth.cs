@@ -10,7 +10,7 @@ public class enemyhealth : MonoBehaviour
 
 	private void Start()
 	{
-		Enemy = base.gameObject.GetComponentInParent<v_AIController>();
+		Enemy = gameObject.GetComponentInParent<v_AIController>();
 	}
 
 	private void Update()
@@ -18,11 +18,11 @@ public class enemyhealth : MonoBehaviour
 		// Read every frame because the controller owns the health value; this image only mirrors
 		// it.
 		health = Enemy.currentHealth;
-		base.gameObject.GetComponent<Image>().fillAmount = health / Enemy.maxHealth;
+		gameObject.GetComponent<Image>().fillAmount = health / Enemy.maxHealth;
 		// Below 1 rather than at zero, so fractional leftover health still removes the bar.
 		if (health < 1f)
 		{
-			UnityEngine.Object.Destroy(base.gameObject);
+			Destroy(gameObject);
 		}
 	}
 }
