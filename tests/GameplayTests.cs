@@ -19,7 +19,7 @@ public class GameplayTests : Play
     }
 
     [Fact]
-    public void G1_SceneStartResetsStateAndShowsTheSelectedModel()
+    public void SceneStartResetsStateAndShowsTheSelectedModel()
     {
         PlayerPrefs.SetInt("GunSelected", 1);
         GameManager.GameOver = GameManager.LevelCleared = GameManager.GamePaused = GameManager.ViewAd = true;
@@ -33,7 +33,7 @@ public class GameplayTests : Play
     }
 
     [Fact]
-    public void G2_TimerCountsDownInMinutesAndSeconds()
+    public void TimerCountsDownInMinutesAndSeconds()
     {
         Load(1);
         Get<ShowingTime>("Timer").startTime = 125.4f + 1f / 60;
@@ -42,7 +42,7 @@ public class GameplayTests : Play
     }
 
     [Fact]
-    public void G3_EscapeOrGamepausePauses()
+    public void EscapeOrGamepausePauses()
     {
         Load(1);
         Input.keyDown = KeyCode.Escape;
@@ -59,7 +59,7 @@ public class GameplayTests : Play
     }
 
     [Fact]
-    public void G4_DeathEndsTheGameTwoSecondsLater()
+    public void DeathEndsTheGameTwoSecondsLater()
     {
         Load(1);
         Die();
@@ -89,7 +89,7 @@ public class GameplayTests : Play
     }
 
     [Fact]
-    public void G5_ReadyAdOffersARevive()
+    public void ReadyAdOffersARevive()
     {
         Advertisement.ready = true;
         Load(1);
@@ -117,7 +117,7 @@ public class GameplayTests : Play
     }
 
     [Fact]
-    public void G6_KillingAllEnemiesClearsTheLevel()
+    public void KillingAllEnemiesClearsTheLevel()
     {
         PlayerPrefs.SetInt("Cash", 50);
         MenuManger.levelno = 2;
@@ -156,7 +156,7 @@ public class GameplayTests : Play
     }
 
     [Fact]
-    public void G7_EnemyHealthBarFollowsHealthAndGoesBelowOne()
+    public void EnemyHealthBarFollowsHealthAndGoesBelowOne()
     {
         Load(1);
         var bar = Find("Enemy1").transform.GetChild(0).gameObject;
@@ -180,7 +180,7 @@ public class GameplayTests : Play
     }
 
     [Fact]
-    public void G8_HardLandingPlaysSoundAndSmokeForThreeAndAHalfSeconds()
+    public void HardLandingPlaysSoundAndSmokeForThreeAndAHalfSeconds()
     {
         Assert.True(Landed(6));
         Wait(3.6f);
@@ -191,7 +191,7 @@ public class GameplayTests : Play
     public void ASmallDropGivesNoLandingEffect() => Assert.False(Landed(2));
 
     [Fact]
-    public void G9_TrafficSpawnsEveryEightSecondsAndIsRemovedAtTheEnd()
+    public void TrafficSpawnsEveryEightSecondsAndIsRemovedAtTheEnd()
     {
         Load(1);
         var cars = Engine.objects.Where(o => o.name == "Car(Clone)").ToList();
@@ -204,7 +204,7 @@ public class GameplayTests : Play
     }
 
     [Fact]
-    public void G11_ClickOnTheShieldStartsAFadingImpact()
+    public void ClickOnTheShieldStartsAFadingImpact()
     {
         Load(1);
         Input.mousePosition = new Vector3(-3, 0.5f, 0);
@@ -219,7 +219,7 @@ public class GameplayTests : Play
     }
 
     [Fact]
-    public void G12_ClickOnTheCrateReleasesIt()
+    public void ClickOnTheCrateReleasesIt()
     {
         Load(1);
         Input.mousePosition = new Vector3(3, 0, 0);
@@ -229,7 +229,7 @@ public class GameplayTests : Play
     }
 
     [Fact]
-    public void G13_ModelInvokeShowsTheHiddenModelASecondLater()
+    public void ModelInvokeShowsTheHiddenModelASecondLater()
     {
         Load(1);
         Assert.False(Find("HeroModel").activeSelf);
@@ -241,7 +241,7 @@ public class GameplayTests : Play
     }
 
     [Fact]
-    public void G14_NativeAdShowsWhileAnOverlayMenuIsOpen()
+    public void NativeAdShowsWhileAnOverlayMenuIsOpen()
     {
         Load(1);
         Assert.False(Find("AdPanel").activeSelf || Find("NativePanel").activeSelf);
@@ -283,7 +283,7 @@ public class GameplayTests : Play
     }
 
     [Fact]
-    public void G15_AdsSetUpUsesTestUnitsAndClearsInitializeOnce()
+    public void AdsSetUpUsesTestUnitsAndClearsInitializeOnce()
     {
         Adsinitialization.initializeOnce = true;
         Time.timeScale = 0;
@@ -322,7 +322,7 @@ public class TrafficTests : Play
     }
 
     [Fact]
-    public void G10_CarDrivesItsRouteTurningTheWheelsAndSignalling()
+    public void CarDrivesItsRouteTurningTheWheelsAndSignalling()
     {
         var car = Car(90, -30, 0);
         Wait(0.5f);
@@ -387,7 +387,7 @@ public class TrafficTests : Play
 public class AndroidTests : Play
 {
     [Fact]
-    public void G16_AndroidBridgeCallsTheActivityAndRunsTheKeptCallback()
+    public void AndroidBridgeCallsTheActivityAndRunsTheKeptCallback()
     {
         var tool = AndroidTool.single;
         Assert.Same(tool, AndroidTool.single);

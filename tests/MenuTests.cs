@@ -36,7 +36,7 @@ public abstract class Play
 public class MenuTests : Play
 {
     [Fact]
-    public void M1_FirstLaunchGrantsCashAndUnlocksClearedLevels()
+    public void FirstLaunchGrantsCashAndUnlocksClearedLevels()
     {
         PlayerPrefs.SetInt("levelscleared", 1);
         Load(0);
@@ -61,7 +61,7 @@ public class MenuTests : Play
     }
 
     [Fact]
-    public void M2_NavigationSwitchesPanelsAndShowsInterstitials()
+    public void NavigationSwitchesPanelsAndShowsInterstitials()
     {
         Load(0);
         NativeAds.isnativeshow = true;
@@ -83,7 +83,7 @@ public class MenuTests : Play
     }
 
     [Fact]
-    public void M3_BrowsingShowsOneModelWithItsPriceOrOwned()
+    public void BrowsingShowsOneModelWithItsPriceOrOwned()
     {
         Load(0);
         Send("MenuManager", "Next_Model");
@@ -110,7 +110,7 @@ public class MenuTests : Play
     }
 
     [Fact]
-    public void M4_BuyingWithEnoughCashOwnsTheModel()
+    public void BuyingWithEnoughCashOwnsTheModel()
     {
         Load(0);
         Send("MenuManager", "Next_Model");
@@ -134,7 +134,7 @@ public class MenuTests : Play
     }
 
     [Fact]
-    public void M5_LoadLevelShowsLoadingThenLoadsGameplayASecondLater()
+    public void LoadLevelShowsLoadingThenLoadsGameplayASecondLater()
     {
         Load(0);
         Send("MenuManager", "Load_Level", "2");
@@ -150,7 +150,7 @@ public class MenuTests : Play
     }
 
     [Fact]
-    public void M6_QualityButtonsSetLevels()
+    public void QualityButtonsSetLevels()
     {
         Load(0);
         foreach (var method in new[] { "High_Quality", "Med_Quality", "Low_Quality" }) Send("MenuManager", method);
@@ -158,7 +158,7 @@ public class MenuTests : Play
     }
 
     [Fact]
-    public void M7_QuitButtonsQuit()
+    public void QuitButtonsQuit()
     {
         Load(0);
         Send("MenuManager", "Quit");
@@ -169,7 +169,7 @@ public class MenuTests : Play
     }
 
     [Fact]
-    public void M8_LinksOpenStoreAddresses()
+    public void LinksOpenStoreAddresses()
     {
         Load(0);
         foreach (var method in new[] { "MoreApps", "Rateuslink", "TruckSimulator", "MultilevelParking" }) Send("MenuManager", method);
@@ -177,7 +177,7 @@ public class MenuTests : Play
     }
 
     [Fact]
-    public void M9_RewardButtonShowsOnlyWhileAnAdIsReady()
+    public void RewardButtonShowsOnlyWhileAnAdIsReady()
     {
         Load(0);
         Assert.False(Find("RewardButton").activeSelf);
